@@ -1,6 +1,4 @@
-using DarkTonic.MasterAudio;
 using DG.Tweening;
-using DG.Tweening.Core.Easing;
 using UnityEngine;
 
 public class BaoXiangItem : MonoBehaviour

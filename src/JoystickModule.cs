@@ -1,5 +1,4 @@
 using FairyGUI;
-using GameFramework;
 using UnityEngine;
 
 /// <summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using Fancy.Mob;
 using DG.Tweening;
-using LitJson;
 using System;
 using JsonConfigs;
 

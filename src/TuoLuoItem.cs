@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using Fancy.Mob;
 using DG.Tweening;
-using LitJson;
 
 /// <summary>
 /// Player top: same physics setup as the boss, and takes the boss "bossgun" hit once per trigger
