@@ -36,7 +36,7 @@ public class CheckUpdataApp : MonoBehaviour
     private Root rb;
     public bool isUpdateApp;//是否更新app
     public Content appContent;
-    private string url = "https://updates.example/api/app/AppInfo";
+    public string url = "https://updates.example/api/app/AppInfo";
     public bool isOpenUpdateUI;//是否第一次弹出升级提示框
     void Awake()
     {

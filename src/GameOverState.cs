@@ -1,0 +1,6 @@
+// 一局的结果
+public enum GameOverState
+{
+    SUCCESS,
+    FAILED
+}
