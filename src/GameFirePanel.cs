@@ -360,10 +360,10 @@ public class GameFirePanel : BasePanel
                 (PlayerManager.Instance.Player.transform.forward).normalized * DataEvents.Count_auto_speed, ForceMode.Force);
         }
         // Button click sound plays only while the skill is ready; it is silent during cooldown.
-        btn_skill_dazhao.soundVolumeScale = isdazhao ? 0.2f : 0;
+        btn_skill_dazhao.soundVolumeScale = isxuanzhuan ? 0.2f : 0;
         btn_skill_hudun.soundVolumeScale = ishudun ? 0.2f : 0;
         btn_skill_pugong.soundVolumeScale = ispugong ? 0.2f : 0;
-        btn_skill_zhuanlun.soundVolumeScale = isxuanzhuan ? 0.2f : 0;
+        btn_skill_zhuanlun.soundVolumeScale = isdazhao ? 0.2f : 0;
     }
 
     //重置撞击物角度
@@ -388,8 +388,6 @@ public class GameFirePanel : BasePanel
         game_level = PlayerPrefs.GetInt(DataEvents.Data_game_level);
         skin_id = PlayerPrefs.GetInt(DataEvents.Data_player_skin);
         SetIcon();
-        OnChangeBlood();
-        OnChangeBaoXiangBlood();
         // One revive per match.
         fuhuo_number = 1;
         _gameOverState = GameOverState.FAILED;
@@ -398,8 +396,7 @@ public class GameFirePanel : BasePanel
         CameraMove.Instance.OnStartToEndCamera();
         _uiManager.IsGameUIManager = true;
         AdsManager.Instance.OnGameStarted(game_level.ToString());
-        // Captures full health as the 100% reference for the bars. It is read after the
-        // OnChangeBlood calls above, so on a first show those calls divide by 0.
+        // Captures full health as the 100% reference for the bars, before they are drawn below.
         player_blood_total = (int)PlayerManager.Instance.Player.GetComponent<TuoLuoItem>().blood;
         if (PlayerManager.Instance.Boss.GetComponent<TuoLuoBossItem>())
         {
@@ -409,6 +406,8 @@ public class GameFirePanel : BasePanel
         {
             boss_blood_total = (int)PlayerManager.Instance.Boss.GetComponent<BaoXiangItem>().blood;
         }
+        OnChangeBlood();
+        OnChangeBaoXiangBlood();
 
         // The basic attack starts ready with no overlay. The other three start fully covered until
         // the cooldowns started 2 seconds later finish.
@@ -434,17 +433,16 @@ public class GameFirePanel : BasePanel
     }
 
     /// <summary>
-    /// The lock shows while the level is at or below the skin's unlock level, while the cooldown
-    /// starts only once the level is at or above it. At exactly the unlock level the icon shows
-    /// locked but the skill still charges.
+    /// The lock shows while the level is below the skin's unlock level; from that level on the
+    /// cooldown starts and the skill charges.
     /// </summary>
     private void IsCheckLock()
     {
         btn_skill_pugong.GetChild("lock").visible = false;
         btn_skill_zhuanlun.GetChild("lock").visible = false;
         Debug.Log("sss===" + game_level + "   " + DataManager.SkinBase_cfg[skin_id].Skill2);
-        btn_skill_hudun.GetChild("lock").visible = game_level <= DataManager.SkinBase_cfg[skin_id].Skill2;
-        btn_skill_dazhao.GetChild("lock").visible = game_level <= DataManager.SkinBase_cfg[skin_id].Skill3;
+        btn_skill_hudun.GetChild("lock").visible = game_level < DataManager.SkinBase_cfg[skin_id].Skill2;
+        btn_skill_dazhao.GetChild("lock").visible = game_level < DataManager.SkinBase_cfg[skin_id].Skill3;
     }
 
     private void SetIcon()

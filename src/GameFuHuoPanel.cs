@@ -26,9 +26,6 @@ public class GameFuHuoPanel : BasePanel
               isadsShow = true;
               AdsManager.Instance.GameShowReward(AdsEvents.Ads_game_fuhuo);
           });
-        // The listener is added only once, in OnInitPannel, but removed on every hide, so after
-        // the first hide a later ad completion no longer reaches OnFinish.
-        Messenger.AddListener(AdsEvents.Ads_game_fuhuo, OnFinish);
     }
 
     protected override void OnHide()
@@ -52,6 +49,8 @@ public class GameFuHuoPanel : BasePanel
 
     protected override void OnShown()
     {
+        // Added on each show, as OnHide removes it.
+        Messenger.AddListener(AdsEvents.Ads_game_fuhuo, OnFinish);
         fuhuo_time = 5.2f;
         isadsShow = false;
         AdsManager.Instance.OnGameFinished(PlayerPrefs.GetInt(DataEvents.Data_game_level).ToString());

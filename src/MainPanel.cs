@@ -197,8 +197,10 @@ public class MainPanel : BasePanel
             }
         }
 
-        // Effective level is purchased plus ad count. After a coin purchase _number_blood still
-        // holds the old level, so the gold label below shows the price of the level just bought.
+        // Effective level is purchased plus ad count. The purchased levels are read again, so after
+        // a coin purchase the labels and marks below use the next level's price.
+        _number_attack = PlayerPrefs.GetInt(DataEvents.Data_player_attack_number);
+        _number_blood = PlayerPrefs.GetInt(DataEvents.Data_player_blood_number);
         int numberBlood = PlayerPrefs.GetInt(DataEvents.Data_player_blood_number) + ads_blood;
         float _blood = DataManager.PlayerBloodBases_cfg[numberBlood].Blood;
         float difBlood = _blood - int.Parse(btn_blood.title);

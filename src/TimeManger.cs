@@ -72,24 +72,23 @@ public static class TimeManger
 
         int _totalMoney = 0;
 
-        // The top band only applies up to 240 minutes; above that, and up to the 1440 clamp, no
-        // band matches and the result is 0.
-        if (totalMinute > 180 && totalMinute <= 240)
+        // The top band covers everything above 180 minutes, up to the 1440 clamp. Each band pays
+        // for the minutes above its threshold.
+        if (totalMinute > 180)
         {
-            // The band rules subtract the threshold after multiplying by syMoney.
-            _totalMoney += (int)(0.1f * ((totalMinute * syMoney - 180) / 60));
+            _totalMoney += (int)(0.1f * ((totalMinute - 180) * syMoney / 60));
             totalMinute = 180;
         }
 
         if (totalMinute > 120 && totalMinute <= 180)
         {
-            _totalMoney += (int)(0.2f * ((totalMinute * syMoney - 120) / 60));
+            _totalMoney += (int)(0.2f * ((totalMinute - 120) * syMoney / 60));
             totalMinute = 120;
         }
 
         if (totalMinute > 60 && totalMinute <= 120)
         {
-            _totalMoney += (int)(0.3f * ((totalMinute * syMoney - 60) / 60));
+            _totalMoney += (int)(0.3f * ((totalMinute - 60) * syMoney / 60));
             totalMinute = 60;
         }
 
