@@ -243,7 +243,7 @@ public class UnityPlayer
         Frames(1);
     }
 
-    static GObject Find(string name) => Shown(GRoot.inst).LastOrDefault(o => o.name == name);
+    public static GObject Find(string name) => Shown(GRoot.inst).LastOrDefault(o => o.name == name);
 
     static System.Collections.Generic.IEnumerable<GObject> Shown(GObject o)
     {
