@@ -201,9 +201,9 @@ namespace UnityEngine
         internal bool awoken, started;
         internal readonly List<Stack<IEnumerator>> coroutines = new List<Stack<IEnumerator>>();
         internal readonly Dictionary<Stack<IEnumerator>, object> waits = new Dictionary<Stack<IEnumerator>, object>();
-        internal readonly List<Invoke> invokes = new List<Invoke>();
+        internal readonly List<Repeating> invokes = new List<Repeating>();
 
-        internal class Invoke
+        internal class Repeating
         {
             public MethodInfo method;
             public float next, rate;
@@ -223,7 +223,7 @@ namespace UnityEngine
 
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
-            invokes.Add(new Invoke { method = Engine.Method(GetType(), methodName), next = Time.time + time, rate = repeatRate });
+            invokes.Add(new Repeating { method = Engine.Method(GetType(), methodName), next = Time.time + time, rate = repeatRate });
         }
 
         internal void Step(Stack<IEnumerator> stack)
@@ -269,7 +269,7 @@ namespace UnityEngine
                 }
                 Step(stack);
             }
-            foreach (Invoke inv in invokes.ToList())
+            foreach (Repeating inv in invokes.ToList())
             {
                 while (Time.time >= inv.next && !destroyed && gameObject.activeInHierarchy)
                 {
