@@ -322,7 +322,6 @@ namespace UnityEngine
         public Vector3 forward => rotation * Vector3.forward;
         public Vector3 up => rotation * Vector3.up;
         public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
         internal float worldScale => Math.Max(Math.Max(Math.Abs(localScale.x), Math.Abs(localScale.y)), Math.Abs(localScale.z)) * (parent == null ? 1 : parent.worldScale);
 
         public Vector3 TransformPoint(Vector3 p)
