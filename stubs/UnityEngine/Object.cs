@@ -36,7 +36,7 @@ namespace UnityEngine
             var map = new Dictionary<Object, Object>();
             GameObject clone = Clone(src, map);
             clone.name = src.name + "(Clone)";
-            foreach (var pair in map.ToList())
+            foreach (var pair in map)
             {
                 if (pair.Key is Component c && !(c is Transform))
                 {
@@ -199,9 +199,15 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool awoken, started;
-        internal readonly List<Stack<IEnumerator>> coroutines = new List<Stack<IEnumerator>>();
-        internal readonly Dictionary<Stack<IEnumerator>, object> waits = new Dictionary<Stack<IEnumerator>, object>();
+        internal readonly List<Routine> coroutines = new List<Routine>();
         internal readonly List<Repeating> invokes = new List<Repeating>();
+
+        /// <summary>A coroutine: its nested routines, and what it waits for (a time, or null for the next frame).</summary>
+        internal class Routine
+        {
+            public readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+            public object wait;
+        }
 
         internal class Repeating
         {
@@ -214,10 +220,10 @@ namespace UnityEngine
         /// <summary>Runs the routine to its first yield now, then on from the frame's coroutine step.</summary>
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            var stack = new Stack<IEnumerator>();
-            stack.Push(routine);
-            coroutines.Add(stack);
-            Step(stack);
+            var r = new Routine();
+            r.stack.Push(routine);
+            coroutines.Add(r);
+            Step(r);
             return new Coroutine();
         }
 
@@ -226,8 +232,9 @@ namespace UnityEngine
             invokes.Add(new Repeating { method = Engine.Method(GetType(), methodName), next = Time.time + time, rate = repeatRate });
         }
 
-        internal void Step(Stack<IEnumerator> stack)
+        internal void Step(Routine r)
         {
+            Stack<IEnumerator> stack = r.stack;
             try
             {
                 while (stack.Count > 0)
@@ -244,7 +251,7 @@ namespace UnityEngine
                         stack.Push(nested);
                         continue;
                     }
-                    waits[stack] = y is WaitForSeconds w ? Time.time + w.seconds : y;
+                    r.wait = y is WaitForSeconds w ? Time.time + w.seconds : y;
                     return;
                 }
             }
@@ -253,21 +260,19 @@ namespace UnityEngine
                 Debug.LogException(e);
                 stack.Clear();
             }
-            coroutines.Remove(stack);
-            waits.Remove(stack);
+            coroutines.Remove(r);
         }
 
         /// <summary>The frame's coroutine and invoke step.</summary>
         internal void Tick()
         {
-            foreach (var stack in coroutines.ToList())
+            foreach (Routine r in coroutines.ToList())
             {
-                object wait = waits.TryGetValue(stack, out object o) ? o : null;
-                if (wait is float until && Time.time < until)
+                if (r.wait is float until && Time.time < until)
                 {
                     continue;
                 }
-                Step(stack);
+                Step(r);
             }
             foreach (Repeating inv in invokes.ToList())
             {

@@ -81,22 +81,17 @@ namespace UnityEngine
             {
                 Move(rb, dt);
             }
-            List<SphereCollider> spheres = live.SelectMany(o => o.components.OfType<SphereCollider>()).Where(c => c.enabled).ToList();
+            var spheres = live.SelectMany(o => o.components.OfType<SphereCollider>()).Where(c => c.enabled)
+                .Select(c => (c, body: Body(c), at: c.transform.TransformPoint(c.center), r: c.radius * c.transform.worldScale)).ToList();
             var now = new HashSet<(SphereCollider, SphereCollider)>();
             for (int i = 0; i < spheres.Count; i++)
             {
                 for (int j = i + 1; j < spheres.Count; j++)
                 {
-                    SphereCollider a = spheres[i], b = spheres[j];
-                    if (Body(a) == null && Body(b) == null || Body(a) == Body(b) && Body(a) != null)
+                    var (a, b) = (spheres[i], spheres[j]);
+                    if ((a.body != null || b.body != null) && (a.body != b.body || a.body == null) && Vector3.Distance(a.at, b.at) < a.r + b.r)
                     {
-                        continue;
-                    }
-                    Vector3 ca = a.transform.TransformPoint(a.center), cb = b.transform.TransformPoint(b.center);
-                    float ra = a.radius * a.transform.worldScale, rb = b.radius * b.transform.worldScale;
-                    if (Vector3.Distance(ca, cb) < ra + rb)
-                    {
-                        now.Add((a, b));
+                        now.Add((a.c, b.c));
                     }
                 }
             }
