@@ -15,8 +15,6 @@ public class AddPanel : BasePanel
 
     protected override void OnInitPannel()
     {
-        Messenger.AddListener(AdsEvents.Ads_addgold_reward, OnFinish);
-
         contentPane.GetChild("btn_back").onClick.Add(() =>
         {
             ToOtherPanel(UIPanelType.MainPanel);
@@ -30,6 +28,8 @@ public class AddPanel : BasePanel
 
     protected override void OnShown()
     {
+        // Added on each show and removed on hide, so a disposed panel pays no reward.
+        Messenger.AddListener(AdsEvents.Ads_addgold_reward, OnFinish);
         // The stored value is an absolute timestamp; subtracting now gives seconds left, negative
         // or zero when the reward is ready. A missing key parses as 0.
         add_time = double.Parse(PlayerPrefs.GetString(DataEvents.Data_add_gold_time, "0")) - TimeManger.GetTimeStamp();
@@ -52,6 +52,10 @@ public class AddPanel : BasePanel
         btn_ads.title = ((int)add_time).ToString();
         }
 
+    }
+    protected override void OnHide()
+    {
+        Messenger.RemoveListener(AdsEvents.Ads_addgold_reward, OnFinish);
     }
     void OnFinish()
     {

@@ -60,8 +60,6 @@ public class MainPanel : BasePanel
         {
             OnGetAtBloodAndAttack("blood");
         });
-        Messenger.AddListener(AdsEvents.Ads_attack, OnFinishAttack);
-        Messenger.AddListener(AdsEvents.Ads_blood, OnFinishBlood);
     }
 
     private void OnFinishAttack()
@@ -70,6 +68,9 @@ public class MainPanel : BasePanel
         // effective level is purchased plus ad count.
         int ads_a = PlayerPrefs.GetInt(DataEvents.Data_ads_attack_number) + 1;
         PlayerPrefs.SetInt(DataEvents.Data_ads_attack_number, ads_a);
+        // Stamps the ad upgrade time as the ad pays; OnCheckUpdataTime offers the ad again only
+        // after 60 more seconds.
+        PlayerPrefs.SetString(DataEvents.Data_Ads_attack_up_time, TimeManger.OnAtGameTime().ToString());
         int number_attack = PlayerPrefs.GetInt(DataEvents.Data_player_attack_number) + ads_a;
         float _attack = DataManager.PlayerAttactBases_cfg[number_attack].Attack;
         // The button title holds the current attack value as an integer string; the difference
@@ -85,9 +86,6 @@ public class MainPanel : BasePanel
                 // have an entry at number_attack + 1.
                 btn_attack.GetChild("gold").text = (DataManager.PlayerAttactBases_cfg[number_attack + 1].AttackGold).ToString();
                 Debug.Log($"sssssssss===============================<>>>>>>>>>btn_attack");
-                // Stamps the ad upgrade time; OnCheckUpdataTime offers the ad again only after 60
-                // more seconds.
-                PlayerPrefs.SetString(DataEvents.Data_Ads_attack_up_time, TimeManger.OnAtGameTime().ToString());
             });
         }
         else
@@ -100,6 +98,7 @@ public class MainPanel : BasePanel
     {
         int ads_b = PlayerPrefs.GetInt(DataEvents.Data_ads_blood_number) + 1;
         PlayerPrefs.SetInt(DataEvents.Data_ads_blood_number, ads_b);
+        PlayerPrefs.SetString(DataEvents.Data_Ads_blood_up_time, TimeManger.OnAtGameTime().ToString());
         int number_blood = PlayerPrefs.GetInt(DataEvents.Data_player_blood_number) + ads_b;
         float _blood = DataManager.PlayerBloodBases_cfg[number_blood].Blood;
         float dif = _blood - int.Parse(btn_blood.title);
@@ -110,8 +109,6 @@ public class MainPanel : BasePanel
             {
                 btn_blood.title = _blood.ToString();
                 btn_blood.GetChild("gold").text = (DataManager.PlayerBloodBases_cfg[number_blood + 1].BloodGold).ToString();
-
-                PlayerPrefs.SetString(DataEvents.Data_Ads_blood_up_time, TimeManger.OnAtGameTime().ToString());
             });
         }
         else
@@ -309,6 +306,9 @@ public class MainPanel : BasePanel
     }
     protected override void OnShown()
     {
+        // Added on each show, as OnHide removes them.
+        Messenger.AddListener(AdsEvents.Ads_attack, OnFinishAttack);
+        Messenger.AddListener(AdsEvents.Ads_blood, OnFinishBlood);
         game_level = PlayerPrefs.GetInt(DataEvents.Data_game_level);
         select_tuoluo_id = PlayerPrefs.GetInt(DataEvents.Data_player_skin);
         select_scene_id = PlayerPrefs.GetInt(DataEvents.Data_Select_Scene_id);

@@ -13,8 +13,6 @@ public class OfflinePanel : BasePanel
 
     protected override void OnInitPannel()
     {
-        Messenger.AddListener(AdsEvents.Ads_offline_reward, OnAdsFinish);
-
         contentPane.GetChild("btn_ads").onClick.Add(() =>
         {
             AdsManager.Instance.GameShowReward(AdsEvents.Ads_offline_reward);
@@ -46,8 +44,14 @@ public class OfflinePanel : BasePanel
             ToOtherPanel(UIPanelType.UpdatePanel);
         }
     }
+    protected override void OnHide()
+    {
+        Messenger.RemoveListener(AdsEvents.Ads_offline_reward, OnAdsFinish);
+    }
     protected override void OnShown()
     {
+        // Added on each show and removed on hide, so a disposed panel pays no reward.
+        Messenger.AddListener(AdsEvents.Ads_offline_reward, OnAdsFinish);
         // The offline value here is used directly as the gold reward.
         _gold = TimeManger.DateStringFromNow(PlayerPrefs.GetString(DataEvents.Data_player_offline_time));
         contentPane.GetChild("txt_gold").text = _gold.ToString();

@@ -52,11 +52,6 @@ public class ShopPanel : BasePanel
         shop_scene_list.SetVirtual();
         shop_scene_list.itemRenderer = SceneListItem;
         shop_scene_list.numItems = DataManager.SceneBase_cfg.Count;
-
-        // Both listeners are added only here, so the panel must be initialised once or each ad
-        // reward would be handled twice.
-        Messenger.AddListener(AdsEvents.Ads_shop_tuoluo, OnAdsFinishTuoluo);
-        Messenger.AddListener(AdsEvents.Ads_shop_scene, OnAdsFinishScene);
     }
 
     private void TuoLuoListItem(int index, GObject obj)
@@ -262,8 +257,18 @@ public class ShopPanel : BasePanel
     }
 
 
+    protected override void OnHide()
+    {
+        Messenger.RemoveListener(AdsEvents.Ads_shop_tuoluo, OnAdsFinishTuoluo);
+        Messenger.RemoveListener(AdsEvents.Ads_shop_scene, OnAdsFinishScene);
+    }
+
     protected override void OnShown()
     {
+        // Both listeners are added on each show and removed on hide, so each ad reward is handled
+        // once.
+        Messenger.AddListener(AdsEvents.Ads_shop_tuoluo, OnAdsFinishTuoluo);
+        Messenger.AddListener(AdsEvents.Ads_shop_scene, OnAdsFinishScene);
         // Level is read on each show so unlock states reflect progress made since the last visit.
         _gameLevel = PlayerPrefs.GetInt(DataEvents.Data_game_level);
 

@@ -99,6 +99,16 @@ public abstract class GameTest : IDisposable
         Run("click btn_start", "wait 2.2");
     }
 
+    /// <summary>From the menu, a battle won by a ring-out and back in the rebuilt menu.</summary>
+    protected void WinABattle()
+    {
+        PlayerPrefs.SetInt(GuideEvents.Fire_Joy_guide, 1);
+        PlayerPrefs.SetInt(GuideEvents.Fire_PuGong_guide, 1);
+        Run("click btn_start", "wait 2.2");
+        Boss.transform.position = new Vector3(0, -16, 0);
+        Run("wait 3", "click btn_back", "wait 1.2");
+    }
+
     protected void Run(params string[] commands)
     {
         foreach (string c in commands)

@@ -70,11 +70,17 @@ public class MenuTests : GameTest
     {
         PlayerPrefs.SetInt(DataEvents.Data_game_level, 2);
         Menu();
-        Run("click btn_attack", "wait 0.6");
+        Run("click btn_shop", "wait 0.5", "click btn_back", "wait 0.5", "click btn_attack", "wait 0.6");
         Assert.Equal(1, PlayerPrefs.GetInt(DataEvents.Data_ads_attack_number));
         Assert.Equal("60", UI("btn_attack").text);
         Assert.Equal("200", UI("btn_attack").asCom.GetChild("gold").text);
         Assert.Equal(0, Gold);
+        Run("click btn_attack");
+        Assert.Contains("btn_attack is disabled", Output);
+        Assert.Equal(1, PlayerPrefs.GetInt(DataEvents.Data_ads_attack_number));
+        PlayerPrefs.SetString(DataEvents.Data_Ads_attack_up_time, (TimeManger.OnAtGameTime() - 61).ToString());
+        Run("wait 0.1");
+        Assert.True(UI("btn_attack").enabled);
         FancyMob.rewardedVideoReady = false;
         Run("click btn_blood");
         Assert.Equal(0, PlayerPrefs.GetInt(DataEvents.Data_ads_blood_number));
@@ -159,16 +165,22 @@ public class MenuTests : GameTest
         Assert.Equal(0, Masks);
         Assert.Equal("TuoLuo2(Clone)", Player.name);
         Assert.Equal("ui://Res_Common/TuoLuo2", UI("btn_shop").icon);
+        WinABattle();
+        Run("click btn_shop", "click shop_tuoluo_list 2");
+        Assert.Equal(1, PlayerPrefs.GetInt(DataEvents.Data_shop_tuoluo_number_ + 3));
+        Assert.Equal(0, PlayerPrefs.GetInt(DataEvents.Data_shop_tuoluo_number_ + 2));
     }
 
     [Fact]
     public void FreeGoldPaysTheLevelsGoldAndItsCountdownSurvivesARestart()
     {
         Menu();
+        Run("click btn_gold", "click btn_back");
+        WinABattle();
         Run("click btn_gold");
-        Assert.Equal("50", UI("txt_gold").text);
+        Assert.Equal("75", UI("txt_gold").text);
         Run("click btn_ads");
-        Assert.Equal(50, Gold);
+        Assert.Equal(125, Gold);
         Assert.False(Shown("AddPanel"));
         Restart();
         Run("click btn_gold", "wait 0.1");
