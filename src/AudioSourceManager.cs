@@ -49,7 +49,11 @@ public class AudioSourceManager
             // Only the array is checked for being non-empty; index must still be in range.
             _gameManager.audioSource.clip = _gameManager.AudioClips[index];
             _gameManager.audioSource.loop = true;
-            _gameManager.audioSource.Play();
+            // Plays only while the sound setting is on; otherwise the clip waits for PlayAudio.
+            if (PlayerPrefs.GetInt(DataEvents.Data_audio_state) == 1)
+            {
+                _gameManager.audioSource.Play();
+            }
         }
     }
 

@@ -70,8 +70,11 @@ public class GameManager : MonoBehaviour
 
         UIConfig.buttonSound = (NAudioClip)UIPackage.GetItemAssetByURL("ui://AudioClips/Button");
 
-        // 进行音效调节
-        Stage.inst.soundVolume = 0.2f;
+        // 进行音效调节，声音关闭时保持静音
+        if (PlayerPrefs.GetInt(DataEvents.Data_audio_state) == 1)
+        {
+            Stage.inst.soundVolume = 0.2f;
+        }
 
         if (currentUiManager == null)
         {

@@ -40,6 +40,9 @@ public class SetPanel : BasePanel
     protected override void OnShown()
     {
         OnScaleShow();
+        // Shows the saved states (selected means off) each time the screen opens.
+        btn_audio.selected = PlayerPrefs.GetInt(DataEvents.Data_audio_state) != 1;
+        btn_vitate.selected = PlayerPrefs.GetInt(DataEvents.Data_vitate_state) != 1;
         Debug.Log($"0000==={btn_audio.selected.ToString()}");
 
     }

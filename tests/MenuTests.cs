@@ -123,6 +123,15 @@ public class MenuTests : GameTest
         Assert.Equal(sounds, Count(Output, "Sound: Button"));
         Assert.Equal(0, PlayerPrefs.GetInt(DataEvents.Data_vitate_state));
         Assert.DoesNotContain("Vibration: vibrate", Output);
+        int plays = Count(Output, "Audio: play");
+        Run("click btn_back");
+        WinABattle();
+        Restart();
+        Run("click btn_set");
+        Assert.Equal(plays, Count(Output, "Audio: play"));
+        Assert.Equal(sounds, Count(Output, "Sound: Button"));
+        Assert.True(UI("btn_audio").asButton.selected);
+        Assert.True(UI("btn_vitate").asButton.selected);
         Run("click btn_audio", "click btn_vitate", "key E");
         Assert.Equal(1, PlayerPrefs.GetInt(DataEvents.Data_audio_state));
         Assert.Equal(1, PlayerPrefs.GetInt(DataEvents.Data_vitate_state));
