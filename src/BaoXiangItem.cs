@@ -123,7 +123,7 @@ public class BaoXiangItem : MonoBehaviour
             blood -= atk;
             // 显示飘字
             GameFirePanel.Instace.UptateSetXY(transform, atk);
-            GameFirePanel.Instace.OnChangeBlood();
+            GameFirePanel.Instace.OnChangeBaoXiangBlood();
         }
     }
 

@@ -175,6 +175,12 @@ public class BattleTests : GameTest
         Collide(3, 0);
         Assert.Equal(190, chest.blood);
         Assert.Equal("190", UI("left_blood").text);
+        Player.transform.position = Boss.transform.position - new Vector3(0, 0, 0.5f);
+        PlayerManager.Instance.OnXuanZhuan();
+        Run("wait 0.1");
+        Assert.Equal(165, chest.blood);
+        Assert.Equal("165", UI("left_blood").text);
+        Run("wait 0.7");
         chest.blood = 5;
         Collide(3, 0);
         Assert.Equal(0, chest.blood);

@@ -153,6 +153,7 @@ public class MenuTests : GameTest
         Assert.True(Row(0).GetChild("select").visible);
         Assert.True(Row(1).GetChild("ads").visible);
         Assert.True(Row(3).GetChild("lock").visible);
+        Assert.False(Row(3).GetChild("ads").visible);
         Assert.Equal("5", Row(3).GetChild("txt_level").text);
         Run("click shop_tuoluo_list 1", "wait 0.2");
         Assert.Equal(0, PlayerPrefs.GetInt(DataEvents.Data_shop_tuoluo_number_ + 2));
