@@ -93,18 +93,22 @@ public abstract class GameTest : IDisposable
     /// <summary>A battle at the HUD, first-time battle guides already seen.</summary>
     protected void Battle()
     {
+        Menu();
+        StartBattle();
+    }
+
+    /// <summary>From the menu to the battle HUD, first-time battle guides already seen.</summary>
+    protected void StartBattle()
+    {
         PlayerPrefs.SetInt(GuideEvents.Fire_Joy_guide, 1);
         PlayerPrefs.SetInt(GuideEvents.Fire_PuGong_guide, 1);
-        Menu();
         Run("click btn_start", "wait 2.2");
     }
 
     /// <summary>From the menu, a battle won by a ring-out and back in the rebuilt menu.</summary>
     protected void WinABattle()
     {
-        PlayerPrefs.SetInt(GuideEvents.Fire_Joy_guide, 1);
-        PlayerPrefs.SetInt(GuideEvents.Fire_PuGong_guide, 1);
-        Run("click btn_start", "wait 2.2");
+        StartBattle();
         Boss.transform.position = new Vector3(0, -16, 0);
         Run("wait 3", "click btn_back", "wait 1.2");
     }
