@@ -46,8 +46,9 @@ public class GameManager : MonoBehaviour
         }
         else
         {
-            // Duplicates destroy themselves, but the rest of Awake still runs on them this frame.
+            // Duplicates destroy themselves and skip the rest of Awake.
             Destroy(gameObject);
+            return;
         }
 
         // The null check only holds if audioSourceManager was not assigned through serialization;

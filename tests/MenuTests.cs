@@ -32,6 +32,10 @@ public class MenuTests : GameTest
         Assert.Equal("150", UI("btn_attack").asCom.GetChild("gold").text);
         Assert.Equal("ui://Res_Common/TuoLuo1", UI("btn_shop").icon);
         Assert.Equal(0, Engine.exceptions);
+        MainPanel menu = MainPanel.Instace;
+        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("GameManager"));
+        Run("wait 0.1");
+        Assert.Same(menu, MainPanel.Instace);
     }
 
     [Fact]
