@@ -242,7 +242,7 @@ public class PlayerManager : MonoBehaviour
         // The player prefab must have a Rigidbody. The dash is an impulse of 3 along the player's
         // facing.
         Player.GetComponent<Rigidbody>().AddForce(Player.transform.forward.normalized * 3, ForceMode.Impulse);
-        effect_dazhao.transform.LookAt(Player.transform.forward);
+        effect_dazhao.transform.LookAt(effect_dazhao.transform.position + Player.transform.forward);
 
         isActionDaZhao = true;
         DOVirtual.DelayedCall(2, () =>

@@ -499,7 +499,7 @@ public class TuoLuoBossItem : MonoBehaviour
                 GetComponent<Rigidbody>().AddForce(velRight.normalized * 3, ForceMode.Impulse);
 
 
-                effect_dazhao.transform.LookAt(transform.forward);
+                effect_dazhao.transform.LookAt(effect_dazhao.transform.position + transform.forward);
 
                 isActionDaZhao = true;
 

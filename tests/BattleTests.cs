@@ -87,6 +87,10 @@ public class BattleTests : GameTest
         Assert.Equal(1, Skill("zhuanlun").GetChild("n3").asImage.fillAmount, 1);
         Run("wait 0.8");
         Assert.False(PlayerManager.Instance.isActionXuanZhuan);
+        Player.transform.position = new Vector3(5, 0, 5);
+        Player.transform.eulerAngles = new Vector3(0, 90, 0);
+        PlayerManager.Instance.OnDaZhao();
+        Assert.Equal(90, Player.transform.Find("shanxian(Clone)").eulerAngles.y, 1);
     }
 
     [Fact]
