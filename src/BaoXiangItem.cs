@@ -114,7 +114,8 @@ public class BaoXiangItem : MonoBehaviour
     }
     void OnTriggerEnter(Collider other)
     {
-        if (other.gameObject.name == "gun")
+        // Like contact hits, spin hits count only while the game UI flag is set.
+        if (other.gameObject.name == "gun" && GameManager.Instance.currentUiManager.IsGameUIManager == true)
         {
             Debug.Log("<color=red> player 开始旋转伤害</color>");
             // Spin damage from a trigger named "gun" uses the player's attack, not the colliding
@@ -124,6 +125,19 @@ public class BaoXiangItem : MonoBehaviour
             // 显示飘字
             GameFirePanel.Instace.UptateSetXY(transform, atk);
             GameFirePanel.Instace.OnChangeBaoXiangBlood();
+            //血量为0
+            if (blood <= 0)
+            {
+                blood = 0;
+                GameManager.Instance.currentUiManager.IsGameUIManager = false;
+                GetComponent<Animator>().enabled = true;
+                DOVirtual.DelayedCall(1.5f, delegate ()
+                {
+                    Debug.Log("  宝箱被打死了   " + Time.time);
+                    obj_effect_jinbi.SetActive(true);
+                    obj_effect_jinbi.GetComponent<ParticleSystem>().Play();
+                });
+            }
         }
     }
 

@@ -149,8 +149,8 @@ public class GameFirePanel : BasePanel
         }
 
         // A chest win skips the camera sequence and opens the results after a plain 3-second
-        // delay. This condition can fire again on later calls and schedule more delayed calls.
-        if (PlayerManager.Instance.Player.GetComponent<TuoLuoItem>().blood > 0 && PlayerManager.Instance.Boss.GetComponent<BaoXiangItem>().blood <= 0)
+        // delay. It is scheduled once per match; later calls find the state already SUCCESS.
+        if (PlayerManager.Instance.Player.GetComponent<TuoLuoItem>().blood > 0 && PlayerManager.Instance.Boss.GetComponent<BaoXiangItem>().blood <= 0 && _gameOverState != GameOverState.SUCCESS)
         {
             _gameOverState = GameOverState.SUCCESS;
             GameManager.Instance.currentUiManager.IsGameUIManager = false;

@@ -199,6 +199,29 @@ public class BattleTests : GameTest
     }
 
     [Fact]
+    public void ASpinThatEmptiesTheChestKillsItOnceIntoCoinsAndAWin()
+    {
+        PlayerPrefs.SetInt(DataEvents.Data_game_level, 4);
+        Battle();
+        BaoXiangItem chest = Boss.GetComponent<BaoXiangItem>();
+        Run("wait 1");
+        chest.blood = 5;
+        Player.transform.position = Boss.transform.position - new Vector3(0, 0, 0.5f);
+        PlayerManager.Instance.OnXuanZhuan();
+        Run("wait 0.1");
+        Assert.Equal(0, chest.blood);
+        Assert.True(Boss.GetComponent<Animator>().enabled);
+        Run("wait 0.7");
+        PlayerManager.Instance.OnXuanZhuan();
+        Run("wait 0.1");
+        Assert.Equal(1, Count(Output, "开始旋转伤害"));
+        Run("wait 0.8");
+        Assert.True(Boss.transform.Find("jinbi(Clone)").gameObject.activeSelf);
+        Run("wait 1.5");
+        Assert.True(Shown("GameOverPanel"));
+    }
+
+    [Fact]
     public void WaitingWinsLevelOneThenResultsPayAndTheNextLevelIsBuilt()
     {
         Battle();
