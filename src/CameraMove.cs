@@ -36,7 +36,10 @@ public class CameraMove : MonoBehaviour
     }
     private void OnDisable()
     {
-        Instance = null; //销毁时要把存储的静态实例赋空值
+        if (Instance == this)
+        {
+            Instance = null; //销毁时要把存储的静态实例赋空值
+        }
     }
     // Update is called once per frame
     void Update()

@@ -14,7 +14,7 @@ public class EnemyAI : MonoBehaviour {
         if (Input.GetKeyDown(KeyCode.K)) {
             //按下K键角色转向玩家并且往前冲
             GameObject aim = GameObject.Find("player");
-            this.transform.LookAt(aim.transform);
+            this.transform.LookAt(new Vector3(aim.transform.position.x, this.transform.position.y, aim.transform.position.z));
             this.GetComponent<Rigidbody>().AddForce(transform.forward * act_speed, ForceMode.Impulse);
         }
         else if (Input.GetKey(KeyCode.S)) {

@@ -195,8 +195,8 @@ public class PlayerManager : MonoBehaviour
         // isActionPuGong stays true for 2 seconds. Each call schedules its own reset.
         DOVirtual.DelayedCall(2, () =>
         {
-            effect_pg.SetActive(false);
             isActionPuGong = false;
+            effect_pg.SetActive(false);
         });
 
     }
@@ -219,8 +219,8 @@ public class PlayerManager : MonoBehaviour
         // The shield flag and effect last 3 seconds.
         DOVirtual.DelayedCall(3, () =>
         {
-            effect_hudun.SetActive(false);
             isActionHuDun = false;
+            effect_hudun.SetActive(false);
         });
     }
     //闪现

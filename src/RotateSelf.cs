@@ -10,6 +10,6 @@ public class RotateSelf : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		// Rotates by a fixed amount each frame, so the turn speed follows the frame rate.
-		transform.Rotate (transform.up * 5f, Space.Self);
+		transform.Rotate (Vector3.up * 5f, Space.Self);
 	}
 }
