@@ -9,7 +9,7 @@ public class AddPanel : BasePanel
     int addGold;
     double add_time;
     private GButton btn_ads;
-    public AddPanel(string packageName, UIPanelType uiPanelTypeype, UIManager uiManager) : base(packageName, uiPanelTypeype, uiManager)
+    public AddPanel(string packageName, UIPanelType uiPanelType, UIManager uiManager) : base(packageName, uiPanelType, uiManager)
     {
     }
 

@@ -43,7 +43,7 @@ public class GameFirePanel : BasePanel
     /// fire many more times after a fighter reaches zero.
     /// </summary>
     bool isOpenOverUI;
-    public GameFirePanel(string packageName, UIPanelType uiPanelTypeype, UIManager uiManager) : base(packageName, uiPanelTypeype, uiManager)
+    public GameFirePanel(string packageName, UIPanelType uiPanelType, UIManager uiManager) : base(packageName, uiPanelType, uiManager)
     {
         Instace = this;
     }

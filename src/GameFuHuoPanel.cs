@@ -11,7 +11,7 @@ public class GameFuHuoPanel : BasePanel
     public float fuhuo_time;
     bool isadsShow;
     GProgressBar bar;
-    public GameFuHuoPanel(string packageName, UIPanelType uiPanelTypeype, UIManager uiManager) : base(packageName, uiPanelTypeype, uiManager)
+    public GameFuHuoPanel(string packageName, UIPanelType uiPanelType, UIManager uiManager) : base(packageName, uiPanelType, uiManager)
     {
     }
 

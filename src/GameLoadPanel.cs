@@ -7,7 +7,7 @@ using UnityEngine;
 public class GameLoadPanel : BasePanel
 {
     Transition t_load;
-    public GameLoadPanel(string packageName, UIPanelType uiPanelTypeype, UIManager uiManager) : base(packageName, uiPanelTypeype, uiManager)
+    public GameLoadPanel(string packageName, UIPanelType uiPanelType, UIManager uiManager) : base(packageName, uiPanelType, uiManager)
     {
     }
 

@@ -11,7 +11,7 @@ public class GameOverPanel : BasePanel
     GProgressBar bar;
     bool isusccess;
     int level;
-    public GameOverPanel(string packageName, UIPanelType uiPanelTypeype, UIManager uiManager) : base(packageName, uiPanelTypeype, uiManager)
+    public GameOverPanel(string packageName, UIPanelType uiPanelType, UIManager uiManager) : base(packageName, uiPanelType, uiManager)
     {
 
     }

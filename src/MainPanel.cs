@@ -19,7 +19,7 @@ public class MainPanel : BasePanel
     public int select_tuoluo_id;
     public int select_scene_id;
     int game_level;
-    public MainPanel(string packageName, UIPanelType uiPanelTypeype, UIManager uiManager) : base(packageName, uiPanelTypeype, uiManager)
+    public MainPanel(string packageName, UIPanelType uiPanelType, UIManager uiManager) : base(packageName, uiPanelType, uiManager)
     {
         Instace = this;
 

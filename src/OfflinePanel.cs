@@ -7,7 +7,7 @@ using UnityEngine;
 public class OfflinePanel : BasePanel
 {
     int _gold;
-    public OfflinePanel(string packageName, UIPanelType uiPanelTypeype, UIManager uiManager) : base(packageName, uiPanelTypeype, uiManager)
+    public OfflinePanel(string packageName, UIPanelType uiPanelType, UIManager uiManager) : base(packageName, uiPanelType, uiManager)
     {
     }
 

@@ -9,7 +9,7 @@ public class SetPanel : BasePanel
     private GButton btn_audio;
     private GButton btn_vitate;
 
-    public SetPanel(string packageName, UIPanelType uiPanelTypeype, UIManager uiManager) : base(packageName, uiPanelTypeype, uiManager)
+    public SetPanel(string packageName, UIPanelType uiPanelType, UIManager uiManager) : base(packageName, uiPanelType, uiManager)
     {
     }
 

@@ -25,7 +25,7 @@ public class ShopPanel : BasePanel
     private int select_tuoluo_id;
     private int select_scene_id;
 
-    public ShopPanel(string packageName, UIPanelType uiPanelTypeype, UIManager uiManager) : base(packageName, uiPanelTypeype, uiManager)
+    public ShopPanel(string packageName, UIPanelType uiPanelType, UIManager uiManager) : base(packageName, uiPanelType, uiManager)
     {
     }
 

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class UpdatePanel : BasePanel
 {
-    public UpdatePanel(string packageName, UIPanelType uiPanelTypeype, UIManager uiManager) : base(packageName, uiPanelTypeype, uiManager)
+    public UpdatePanel(string packageName, UIPanelType uiPanelType, UIManager uiManager) : base(packageName, uiPanelType, uiManager)
     {
     }
 
