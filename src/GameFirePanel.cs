@@ -33,8 +33,8 @@ public class GameFirePanel : BasePanel
     float boss_blood_total;
     private bool ispugong;
     private bool ishudun;
-    private bool isdazhao;
     private bool isxuanzhuan;
+    private bool isdazhao;
     int game_level;
     int skin_id;
 
@@ -89,23 +89,20 @@ public class GameFirePanel : BasePanel
                 isClickHuDun();
             }
         });
-        // The spin button pairs with isdazhao and isClickXuanzhuan, while the ultimate button
-        // pairs with isxuanzhuan and isClickDaZhao. Keep each flag, its cooldown method and its
-        // button together when renaming.
         btn_skill_zhuanlun.onClick.Add(() =>
         {
-            if (isdazhao)
+            if (isxuanzhuan)
             {
-                isdazhao = false;
+                isxuanzhuan = false;
                 PlayerManager.Instance.OnXuanZhuan();
                 isClickXuanzhuan();
             }
         });
         btn_skill_dazhao.onClick.Add(() =>
         {
-            if (isxuanzhuan)
+            if (isdazhao)
             {
-                isxuanzhuan = false;
+                isdazhao = false;
                 PlayerManager.Instance.OnDaZhao();
                 isClickDaZhao();
             }
@@ -360,10 +357,10 @@ public class GameFirePanel : BasePanel
                 (PlayerManager.Instance.Player.transform.forward).normalized * DataEvents.Count_auto_speed, ForceMode.Force);
         }
         // Button click sound plays only while the skill is ready; it is silent during cooldown.
-        btn_skill_dazhao.soundVolumeScale = isxuanzhuan ? 0.2f : 0;
+        btn_skill_dazhao.soundVolumeScale = isdazhao ? 0.2f : 0;
         btn_skill_hudun.soundVolumeScale = ishudun ? 0.2f : 0;
         btn_skill_pugong.soundVolumeScale = ispugong ? 0.2f : 0;
-        btn_skill_zhuanlun.soundVolumeScale = isdazhao ? 0.2f : 0;
+        btn_skill_zhuanlun.soundVolumeScale = isxuanzhuan ? 0.2f : 0;
     }
 
     //重置撞击物角度
@@ -475,9 +472,9 @@ public class GameFirePanel : BasePanel
     }
     bool isClickDaZhao()
     {
-        if (isxuanzhuan == true)
+        if (isdazhao == true)
         {
-            return isxuanzhuan;
+            return isdazhao;
         }
         else
         {
@@ -490,7 +487,7 @@ public class GameFirePanel : BasePanel
                     btn_skill_dazhao.GetChild("n3").asImage.fillAmount = 1f - tweener.value.x / 100;
                 }).OnComplete(() =>
                 {
-                    isxuanzhuan = true;
+                    isdazhao = true;
                 });
             }        
             return false;
@@ -520,9 +517,9 @@ public class GameFirePanel : BasePanel
     }
     bool isClickXuanzhuan()
     {
-        if (isdazhao == true)
+        if (isxuanzhuan == true)
         {
-            return isdazhao;
+            return isxuanzhuan;
         }
         else
         {
@@ -533,7 +530,7 @@ public class GameFirePanel : BasePanel
                 btn_skill_zhuanlun.GetChild("n3").asImage.fillAmount = 1f - tweener.value.x / 100;
             }).OnComplete(() =>
             {
-                isdazhao = true;
+                isxuanzhuan = true;
             });
             return false;
         }
