@@ -95,8 +95,8 @@ public class AudioSourceManager
         // Clips only play while the music is playing, so muted audio also silences effects.
         if (_gameManager.audioSource.isPlaying)
         {
-            GameObject auidoObj = new GameObject();
-            audioSourceClip = auidoObj.AddComponent<AudioSource>();
+            GameObject audioObj = new GameObject();
+            audioSourceClip = audioObj.AddComponent<AudioSource>();
 
             audioSourceClip.volume = volume;
 
@@ -104,11 +104,11 @@ public class AudioSourceManager
 
             audioSourceClip.Play();
 
-            auidoObj.transform.SetParent(parent);
+            audioObj.transform.SetParent(parent);
 
             // Destroyed after the clip length; only the latest clip is remembered for pause and
             // resume.
-            GameObject.Destroy(auidoObj, audioSourceClip.clip.length);
+            GameObject.Destroy(audioObj, audioSourceClip.clip.length);
         }
     }
 }

@@ -33,7 +33,7 @@ public class CheckUpdataApp : MonoBehaviour
 
     public string os_android_ios;
     public static CheckUpdataApp Instance;
-    private Root rb;
+    private Root root;
     public bool isUpdateApp;//是否更新app
     public Content appContent;
     public string url = "https://updates.example/api/app/AppInfo";
@@ -74,13 +74,13 @@ public class CheckUpdataApp : MonoBehaviour
         {
             print(www.text);
             string data = www.text;
-            rb = JsonConvert.DeserializeObject<Root>(data);
-            Debug.Log("root=" + rb.status + "   msg= " + rb.msg);
+            root = JsonConvert.DeserializeObject<Root>(data);
+            Debug.Log("root=" + root.status + "   msg= " + root.msg);
             //是否在check状态
-            if (rb.status == 1)
+            if (root.status == 1)
             {
-                appContent = rb.content;
-                isCheckUpdata(Application.version, rb.content.versionName);
+                appContent = root.content;
+                isCheckUpdata(Application.version, root.content.versionName);
             }
         }
     }
@@ -96,7 +96,7 @@ public class CheckUpdataApp : MonoBehaviour
         //将服务器api版本与本地apk版本进行比较
         string[] v_Client = ClientVersion.Split('.');
         string[] v_Server = ServerVersion.Split('.');
-        if (rb.content.status == 1)
+        if (root.content.status == 1)
         {
             for (int i = 0; i < v_Client.Length && i < v_Server.Length; i++)
             {

@@ -3,7 +3,7 @@ using UnityEngine;
 public class ExitGame : MonoBehaviour
 {
     bool fading;
-    float startFadingTimep;
+    float startFadingTime;
     float time_f;
     // Use this for initialization
     void Start()
@@ -19,9 +19,9 @@ public class ExitGame : MonoBehaviour
         {
             // The first Escape opens a 0.5 s window, and a second press inside it quits. Once the
             // window expires the state resets, so a later press starts over.
-            if (startFadingTimep == 0)
+            if (startFadingTime == 0)
             {
-                startFadingTimep = Time.time;
+                startFadingTime = Time.time;
                 fading = true;
             }
             else
@@ -35,7 +35,7 @@ public class ExitGame : MonoBehaviour
             time_f += Time.deltaTime;
             if (time_f > 0.5f)
             {
-                startFadingTimep = 0;
+                startFadingTime = 0;
                 time_f = 0;
                 fading = false;
             }

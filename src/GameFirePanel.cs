@@ -253,11 +253,11 @@ public class GameFirePanel : BasePanel
                  // so anything that cuts the tween short leaves the game in slow motion.
                  Time.timeScale = 0.6f;
                  Vector3 camNow = Camera.main.transform.position;
-                 Vector3 camAngel = new Vector3(0, 2, -3);
+                 Vector3 camOffset = new Vector3(0, 2, -3);
                  float camTime = 0;
                  //camera rotate
                  Camera.main.transform.DOLocalRotate(new Vector3(30, 0, 0), 1);
-                 GTween.To(camNow, camAngel, 1.5f).OnUpdate((GTweener tweener) =>
+                 GTween.To(camNow, camOffset, 1.5f).OnUpdate((GTweener tweener) =>
                  {
                      camTime += Time.deltaTime;
                      // Follows the target with a changing offset. The extra -3 z term drops from
@@ -370,12 +370,12 @@ public class GameFirePanel : BasePanel
         {
             // The step is large enough that RotateTowards snaps straight to the target heading
             // every frame.
-            float t = 100000f;//转身速度
+            float turnSpeed = 100000f;//转身速度
             var endRotation = Quaternion.Euler(0, degree, 0);
-            _player.transform.rotation = Quaternion.RotateTowards(_player.transform.rotation, endRotation, t);
+            _player.transform.rotation = Quaternion.RotateTowards(_player.transform.rotation, endRotation, turnSpeed);
 
-            float tt = 4;
-            _player.GetComponent<Rigidbody>().AddForce((_player.transform.forward).normalized * tt * DataEvents.Count_auto_speed, ForceMode.Force);
+            float pushScale = 4;
+            _player.GetComponent<Rigidbody>().AddForce((_player.transform.forward).normalized * pushScale * DataEvents.Count_auto_speed, ForceMode.Force);
         }
     }
 

@@ -9,7 +9,7 @@ public class GameOverPanel : BasePanel
 {
     int get_gold;
     GProgressBar bar;
-    bool isusccess;
+    bool issuccess;
     int level;
     public GameOverPanel(string packageName, UIPanelType uiPanelType, UIManager uiManager) : base(packageName, uiPanelType, uiManager)
     {
@@ -61,7 +61,7 @@ public class GameOverPanel : BasePanel
 
     protected override void OnShown()
     {
-        isusccess = false;
+        issuccess = false;
         OnScaleShow();
         GameFaildOrSuccess();
         contentPane.GetChild("btn_gold").asButton.title = DataManager.OnChangeGold(0);
@@ -75,7 +75,7 @@ public class GameOverPanel : BasePanel
         CameraMove.Instance.OnEndToStartCamera();
         // Uses the level from before the win increment, so a fullscreen ad follows wins on levels
         // that are multiples of 3.
-        if (isusccess && level % 3 == 0)
+        if (issuccess && level % 3 == 0)
         {
             AdsManager.Instance.UI_ShowFullscreenVideo();
         }
@@ -94,7 +94,7 @@ public class GameOverPanel : BasePanel
             // Saves the next level immediately, so GameFirePanel shows the new level the next time
             // it opens.
             PlayerPrefs.SetInt(DataEvents.Data_game_level, level + 1);
-            isusccess = true;
+            issuccess = true;
         }
         else if (GameFirePanel.Instace._gameOverState == GameOverState.FAILED)
         {
@@ -115,20 +115,20 @@ public class GameOverPanel : BasePanel
     /// </summary>
     void SetBar(int level, bool isSuccess)
     {
-        int _ggg = 0;
+        int box_level = 0;
         for (int i = 1; i < 1000; i++)
         {
             if ((i % 4 == 0) && i >= level)
             {
-                _ggg = i;
+                box_level = i;
                 break;
             }
         }
 
         for (int i = 1; i <= 4; i++)
         {
-            bar.GetChild("level" + i).text = (_ggg - 4 + i).ToString();
-            if (level > (_ggg - 4 + i))
+            bar.GetChild("level" + i).text = (box_level - 4 + i).ToString();
+            if (level > (box_level - 4 + i))
             {
                 bar.GetChild("level" + i).asTextField.color = Color.black;
             }
@@ -137,7 +137,7 @@ public class GameOverPanel : BasePanel
                 bar.GetChild("level" + i).asTextField.color = Color.white;
             }
 
-            if (isSuccess && level == (_ggg - 4 + i))
+            if (isSuccess && level == (box_level - 4 + i))
             {
                 bar.GetChild("gou" + i).visible = true;
                 bar.GetChild("level" + i).visible = false;
@@ -147,7 +147,7 @@ public class GameOverPanel : BasePanel
                 bar.GetChild("gou" + i).visible = false;
             }
         }
-        bar.value = (1 - (_ggg - level) / 4f) * 100;
+        bar.value = (1 - (box_level - level) / 4f) * 100;
     }
 
 }

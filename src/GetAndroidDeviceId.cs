@@ -6,7 +6,7 @@ public class GetAndroidDeviceId : MonoBehaviour
 
     public int _at_game_level = 3;
 
-    string ss;
+    string deviceId;
     void Awake()
     {
 
@@ -21,7 +21,7 @@ public class GetAndroidDeviceId : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        tt.text = "deviceId:" + ss;
+        tt.text = "deviceId:" + deviceId;
     }
 
     public Button btn;

@@ -11,79 +11,79 @@ public static class MathChange
     /// </summary>
     public static string OnChangeGlodNumber(string strTotal)
     {
-        BigInteger _temp = BigInteger.Parse(strTotal);
-        if (_temp < 0)
+        BigInteger total = BigInteger.Parse(strTotal);
+        if (total < 0)
         {
-            Debug.Log(strTotal + "<color=red>=====金币单次为  总数==================</color>" + _temp);
+            Debug.Log(strTotal + "<color=red>=====金币单次为  总数==================</color>" + total);
         }
 
         // Anything beyond the "ae" range shows a fixed capped label.
-        if (_temp > BigInteger.Parse("1000000000000000000000000000000"))
+        if (total > BigInteger.Parse("1000000000000000000000000000000"))
         {
             return "999.9ae";
         }
-        else if (_temp > BigInteger.Parse("1000000000000000000000000000"))
+        else if (total > BigInteger.Parse("1000000000000000000000000000"))
         {
             // Digits before the decimal point = total digits minus the unit's zero count; one
             // decimal is kept and never rounded.
-            int _number = _temp.ToString().Length - ("1000000000000000000000000000".ToString().Length - 1);
+            int _number = total.ToString().Length - ("1000000000000000000000000000".ToString().Length - 1);
 
-            return _temp.ToString().Insert(_number, ".").Substring(0, _number + 2) + "ae";
+            return total.ToString().Insert(_number, ".").Substring(0, _number + 2) + "ae";
         }
-        else if (_temp > BigInteger.Parse("1000000000000000000000000"))
+        else if (total > BigInteger.Parse("1000000000000000000000000"))
         {
-            int _number = _temp.ToString().Length - ("1000000000000000000000000".Length - 1);
+            int _number = total.ToString().Length - ("1000000000000000000000000".Length - 1);
 
-            return _temp.ToString().Insert(_number, ".").Substring(0, _number + 2) + "ad";
+            return total.ToString().Insert(_number, ".").Substring(0, _number + 2) + "ad";
         }
-        else if (_temp > BigInteger.Parse("1000000000000000000000"))
+        else if (total > BigInteger.Parse("1000000000000000000000"))
         {
-            int _number = _temp.ToString().Length - ("1000000000000000000000".Length - 1);
+            int _number = total.ToString().Length - ("1000000000000000000000".Length - 1);
 
-            return _temp.ToString().Insert(_number, ".").Substring(0, _number + 2) + "ac";
+            return total.ToString().Insert(_number, ".").Substring(0, _number + 2) + "ac";
         }
-        else if (_temp > 1000000000000000000)
+        else if (total > 1000000000000000000)
         {
-            int _number = _temp.ToString().Length - (1000000000000000000.ToString().Length - 1);
+            int _number = total.ToString().Length - (1000000000000000000.ToString().Length - 1);
 
-            return _temp.ToString().Insert(_number, ".").Substring(0, _number + 2) + "ab";
+            return total.ToString().Insert(_number, ".").Substring(0, _number + 2) + "ab";
         }
-        else if (_temp > 1000000000000000)
+        else if (total > 1000000000000000)
         {
-            int _number = _temp.ToString().Length - (1000000000000000.ToString().Length - 1);
+            int _number = total.ToString().Length - (1000000000000000.ToString().Length - 1);
 
-            return _temp.ToString().Insert(_number, ".").Substring(0, _number + 2) + "aa";
+            return total.ToString().Insert(_number, ".").Substring(0, _number + 2) + "aa";
         }
-        else if (_temp > 1000000000000)
+        else if (total > 1000000000000)
         {
-            int _number = _temp.ToString().Length - (1000000000000.ToString().Length - 1);
+            int _number = total.ToString().Length - (1000000000000.ToString().Length - 1);
 
-            return _temp.ToString().Insert(_number, ".").Substring(0, _number + 2) + "t";
+            return total.ToString().Insert(_number, ".").Substring(0, _number + 2) + "t";
         }
-        else if (_temp > 1000000000)
+        else if (total > 1000000000)
         {
-            int _number = _temp.ToString().Length - (1000000000.ToString().Length - 1);
+            int _number = total.ToString().Length - (1000000000.ToString().Length - 1);
 
-            return (_temp.ToString().Insert(_number, ".")).Substring(0, _number + 2) + "b";
+            return (total.ToString().Insert(_number, ".")).Substring(0, _number + 2) + "b";
         }
-        else if (_temp > 1000000)
+        else if (total > 1000000)
         {
-            int _number = _temp.ToString().Length - (1000000.ToString().Length - 1);
+            int _number = total.ToString().Length - (1000000.ToString().Length - 1);
 
-            return (_temp.ToString().Insert(_number, ".")).Substring(0, _number + 2) + "m";
+            return (total.ToString().Insert(_number, ".")).Substring(0, _number + 2) + "m";
         }
-        else if (_temp > 1000)
+        else if (total > 1000)
         {
             // Example: "12345" has 5 digits, 5-3 gives 2, "12.345" cut to 5 characters shows
             // "12.3k".
-            int _number = _temp.ToString().Length - (1000.ToString().Length-1);    
+            int _number = total.ToString().Length - (1000.ToString().Length-1);    
 
             // Comparisons are strict, so exactly 1000 stays "1000" rather than "1.0k".
-            return (_temp.ToString().Insert(_number,".")).Substring(0, _number+2) + "k";
+            return (total.ToString().Insert(_number,".")).Substring(0, _number+2) + "k";
         }
 
 
         // Values up to 1000 and negatives are returned unformatted.
-        return _temp.ToString();
+        return total.ToString();
     }
 }

@@ -17,8 +17,8 @@ public class StartGame : MonoBehaviour
 
             DataManager.OnInitData();
 
-            GameObject load_sound = Resources.Load<GameObject>("GameManager");
-            Instantiate(load_sound);
+            GameObject game_manager = Resources.Load<GameObject>("GameManager");
+            Instantiate(game_manager);
         }
     }
 

@@ -95,11 +95,11 @@ public class TuoLuoBossItem : MonoBehaviour
         gameObject.GetComponent<SphereCollider>().material = SetPhysicMaterial(0.9f);
 
         // 暂定圆玲的区域
-        GameObject arae_Effect = Instantiate(Resources.Load<GameObject>(ResPath.effect_difang_tuowei));
-        arae_Effect.transform.SetParent(transform);
+        GameObject area_Effect = Instantiate(Resources.Load<GameObject>(ResPath.effect_difang_tuowei));
+        area_Effect.transform.SetParent(transform);
 
         // 设置坐标位置
-        arae_Effect.transform.localPosition = Vector3.zero + new Vector3(0, 0.02f, 0);
+        area_Effect.transform.localPosition = Vector3.zero + new Vector3(0, 0.02f, 0);
 
         // 获取当前的关卡等级
         _leveLBase = DataManager.LeveLBases_cfg[PlayerPrefs.GetInt(DataEvents.Data_game_level)];
@@ -270,17 +270,17 @@ public class TuoLuoBossItem : MonoBehaviour
             if (PlayerManager.Instance.isActionDaZhao && !isActionHuDun)
             {
                 Debug.Log("<color=red>玩家打上boss  大招 </color>");
-                int pugong = (int)(other.gameObject.GetComponent<TuoLuoItem>().attack * DataManager.Gyroscope_cfg[1].Attack4);
-                blood -= pugong;
-                GameFirePanel.Instace.UptateSetXY(transform, pugong);
+                int atk = (int)(other.gameObject.GetComponent<TuoLuoItem>().attack * DataManager.Gyroscope_cfg[1].Attack4);
+                blood -= atk;
+                GameFirePanel.Instace.UptateSetXY(transform, atk);
             }
 
             if (isActionDaZhao && !PlayerManager.Instance.isActionHuDun)
             {
                 Debug.Log("<color=red>boss打伤玩家  大招  </color>");
-                int pugong = (int)(attack * DataManager.Gyroscope_cfg[1].Attack4);
-                other.gameObject.GetComponent<TuoLuoItem>().blood -= pugong;
-                GameFirePanel.Instace.UptateSetXY(PlayerManager.Instance.Player.transform, pugong);
+                int atk = (int)(attack * DataManager.Gyroscope_cfg[1].Attack4);
+                other.gameObject.GetComponent<TuoLuoItem>().blood -= atk;
+                GameFirePanel.Instace.UptateSetXY(PlayerManager.Instance.Player.transform, atk);
             }
 
             if (PlayerManager.Instance.isActionPuGong)
@@ -352,9 +352,9 @@ public class TuoLuoBossItem : MonoBehaviour
             particlegunhuoyan.transform.localPosition = Vector3.zero + new Vector3(0, 0.1f, 0);
             Destroy(particlegunhuoyan, 1.5f);
 
-            int pugong = (int)(PlayerManager.Instance.Player.GetComponent<TuoLuoItem>().attack * DataManager.Gyroscope_cfg[1].Attack2);
-            blood -= pugong;
-            GameFirePanel.Instace.UptateSetXY(transform, pugong);
+            int atk = (int)(PlayerManager.Instance.Player.GetComponent<TuoLuoItem>().attack * DataManager.Gyroscope_cfg[1].Attack2);
+            blood -= atk;
+            GameFirePanel.Instace.UptateSetXY(transform, atk);
 
             GameFirePanel.Instace.OnChangeBlood();
         }
@@ -494,9 +494,9 @@ public class TuoLuoBossItem : MonoBehaviour
                 effect_dazhao.GetComponent<ParticleSystem>().Play();
 
 
-                Vector3 velRight = PlayerManager.Instance.Player.transform.position - transform.position;
+                Vector3 toPlayer = PlayerManager.Instance.Player.transform.position - transform.position;
                 // Dash impulse of 3 toward the player's current position.
-                GetComponent<Rigidbody>().AddForce(velRight.normalized * 3, ForceMode.Impulse);
+                GetComponent<Rigidbody>().AddForce(toPlayer.normalized * 3, ForceMode.Impulse);
 
 
                 effect_dazhao.transform.LookAt(effect_dazhao.transform.position + transform.forward);

@@ -50,13 +50,13 @@ public class TuoLuoItem : MonoBehaviour
         gameObject.GetComponent<SphereCollider>().material = SetPhysicMaterial(0.9f);
 
         // 暂定圆玲的区域
-        GameObject arae_Effect = Instantiate(Resources.Load<GameObject>(ResPath.effect_wofang_tuowei));
-        arae_Effect.transform.SetParent(transform);
+        GameObject area_Effect = Instantiate(Resources.Load<GameObject>(ResPath.effect_wofang_tuowei));
+        area_Effect.transform.SetParent(transform);
 
 
 
         // 设置坐标位置
-        arae_Effect.transform.localPosition = Vector3.zero  ;
+        area_Effect.transform.localPosition = Vector3.zero  ;
 
         // Waits 10% past the intro clip before the spin takes over and the animator is turned off.
         StartCoroutine(OnWaitTime(anim_time * 1.1f));
@@ -132,10 +132,10 @@ public class TuoLuoItem : MonoBehaviour
                 Destroy(particlegunhuoyan, 1.5f);
 
                 // Damage scales with the boss's attack by Attack2 from config entry 1.
-                int pugong = (int)(PlayerManager.Instance.Boss.GetComponent<TuoLuoBossItem>().attack * DataManager.Gyroscope_cfg[1].Attack2);
-                blood -= pugong;
+                int atk = (int)(PlayerManager.Instance.Boss.GetComponent<TuoLuoBossItem>().attack * DataManager.Gyroscope_cfg[1].Attack2);
+                blood -= atk;
 
-                GameFirePanel.Instace.UptateSetXY(transform, pugong);
+                GameFirePanel.Instace.UptateSetXY(transform, atk);
 
                 GameFirePanel.Instace.OnChangeBlood();
             }
