@@ -381,7 +381,7 @@ public class MainPanel : BasePanel
     {
         // A positive offline value opens the offline reward; the update panel opens only when no
         // reward is pending, and the flag limits it to once.
-        if (TimeManger.DateStringFromNow(PlayerPrefs.GetString(DataEvents.Data_player_offline_time)) > 0)
+        if (TimeManger.OnGetOfflineMoney(PlayerPrefs.GetString(DataEvents.Data_player_offline_time)) > 0)
         {
             Debug.Log("打开离线收益=====");
             ToOtherPanel(UIPanelType.OfflinePanel);

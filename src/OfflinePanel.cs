@@ -53,7 +53,7 @@ public class OfflinePanel : BasePanel
         // Added on each show and removed on hide, so a disposed panel pays no reward.
         Messenger.AddListener(AdsEvents.Ads_offline_reward, OnAdsFinish);
         // The offline value here is used directly as the gold reward.
-        _gold = TimeManger.DateStringFromNow(PlayerPrefs.GetString(DataEvents.Data_player_offline_time));
+        _gold = TimeManger.OnGetOfflineMoney(PlayerPrefs.GetString(DataEvents.Data_player_offline_time));
         contentPane.GetChild("txt_gold").text = _gold.ToString();
     }
 }

@@ -36,13 +36,11 @@ public static class TimeManger
     /// <summary>
     /// Parses a saved seconds timestamp and returns offline coins, counting at most 24 hours.
     /// </summary>
-    public static int DateStringFromNow(string dt)
+    public static int OnGetOfflineMoney(string dt)
     {
-        string dateTime = dt;
-
         DateTime dateTimeStart = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
         // Appending seven zeros turns seconds into 100-ns ticks for TimeSpan.
-        long lTime = long.Parse(dateTime + "0000000");
+        long lTime = long.Parse(dt + "0000000");
         TimeSpan toNow = new TimeSpan(lTime);
         DateTime dateTimeNew = dateTimeStart.Add(toNow);
         var _time = DateTime.Now - dateTimeNew;

@@ -49,8 +49,8 @@ public class HelperTests : GameTest
         Assert.Equal(180, TimeManger.OnChangeMoney(3000 * 60, 60));
         DataManager.OnInitData();
         string Ago(int seconds) => (TimeManger.OnAtGameTime() - 300 - seconds).ToString();
-        Assert.Equal(0, TimeManger.DateStringFromNow(Ago(14 * 60)));
-        Assert.Equal(TimeManger.OnChangeMoney(86400, 50), TimeManger.DateStringFromNow(Ago(3 * 86400)));
+        Assert.Equal(0, TimeManger.OnGetOfflineMoney(Ago(14 * 60)));
+        Assert.Equal(TimeManger.OnChangeMoney(86400, 50), TimeManger.OnGetOfflineMoney(Ago(3 * 86400)));
     }
 
     [Fact]
