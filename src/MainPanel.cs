@@ -143,17 +143,17 @@ public class MainPanel : BasePanel
 
         // With null as typeadd this method only refreshes display; OnShown and OnChangeGold call
         // it that way.
-        btn_attack.GetChild("upgrade").visible = (gold >= (int)DataManager.PlayerAttactBases_cfg[_number_attack + 1].AttackGold);
-        btn_blood.GetChild("upgrade").visible = (gold >= (int)DataManager.PlayerBloodBases_cfg[_number_blood + 1].BloodGold);
+        btn_attack.GetChild("upgrade").visible = (gold >= DataManager.PlayerAttactBases_cfg[_number_attack + 1].AttackGold);
+        btn_blood.GetChild("upgrade").visible = (gold >= DataManager.PlayerBloodBases_cfg[_number_blood + 1].BloodGold);
 
         // Buying with coins raises the purchased level by one; without enough coins an enabled
         // button starts a rewarded ad, a disabled one shows a shortage tip.
         if (typeadd == "attack")
         {
-            if (gold >= (int)DataManager.PlayerAttactBases_cfg[_number_attack + 1].AttackGold)
+            if (gold >= DataManager.PlayerAttactBases_cfg[_number_attack + 1].AttackGold)
             {
                 PlayerPrefs.SetInt(DataEvents.Data_player_attack_number, _number_attack + 1);
-                DataManager.OnChangeGold(-(int)DataManager.PlayerAttactBases_cfg[_number_attack + 1].AttackGold);
+                DataManager.OnChangeGold(-DataManager.PlayerAttactBases_cfg[_number_attack + 1].AttackGold);
                 PlayerManager.Instance.OnUpEffect(1);
             }
             else
@@ -173,10 +173,10 @@ public class MainPanel : BasePanel
         }
         else if (typeadd == "blood")
         {
-            if (gold >= (int)DataManager.PlayerBloodBases_cfg[_number_blood + 1].BloodGold)
+            if (gold >= DataManager.PlayerBloodBases_cfg[_number_blood + 1].BloodGold)
             {
                 PlayerPrefs.SetInt(DataEvents.Data_player_blood_number, _number_blood + 1);
-                DataManager.OnChangeGold(-(int)DataManager.PlayerBloodBases_cfg[_number_blood + 1].BloodGold);
+                DataManager.OnChangeGold(-DataManager.PlayerBloodBases_cfg[_number_blood + 1].BloodGold);
                 PlayerManager.Instance.OnUpEffect(2);
             }
             else
@@ -240,7 +240,7 @@ public class MainPanel : BasePanel
         // Passing 0 appears to return the current total as display text without changing it.
         btn_gold.title = DataManager.OnChangeGold(0);
         gold = int.Parse(PlayerPrefs.GetString(DataEvents.Data_Total_Gold));
-        if (gold >= (int)DataManager.PlayerAttactBases_cfg[_number_attack + 1].AttackGold)
+        if (gold >= DataManager.PlayerAttactBases_cfg[_number_attack + 1].AttackGold)
         {
             btn_attack.GetChild("upgrade").visible = true;
             btn_attack.GetChild("ads").visible = false;
@@ -250,7 +250,7 @@ public class MainPanel : BasePanel
             btn_attack.GetChild("upgrade").visible = false;
             btn_attack.GetChild("ads").visible = true;
         }
-        if (gold >= (int)DataManager.PlayerBloodBases_cfg[_number_blood + 1].BloodGold)
+        if (gold >= DataManager.PlayerBloodBases_cfg[_number_blood + 1].BloodGold)
         {
             btn_blood.GetChild("upgrade").visible = true;
             btn_blood.GetChild("ads").visible = false;
@@ -275,7 +275,7 @@ public class MainPanel : BasePanel
             // upgrade having stored a time.
             if (TimeManger.OnAtGameTime() - long.Parse(PlayerPrefs.GetString(DataEvents.Data_Ads_attack_up_time)) > 60)
             {
-                if (gold < (int)DataManager.PlayerAttactBases_cfg[_number_attack + 1].AttackGold)
+                if (gold < DataManager.PlayerAttactBases_cfg[_number_attack + 1].AttackGold)
                 {
                     btn_attack.GetChild("upgrade").visible = true;
                     btn_attack.soundVolumeScale = 0.2f;
@@ -283,14 +283,14 @@ public class MainPanel : BasePanel
                     btn_attack.GetChild("ads").visible = true;
                 }
             }
-            if (gold >= (int)DataManager.PlayerAttactBases_cfg[_number_attack + 1].AttackGold)
+            if (gold >= DataManager.PlayerAttactBases_cfg[_number_attack + 1].AttackGold)
             {
                 btn_attack.GetChild("ads").visible = false;
             }
 
             if (TimeManger.OnAtGameTime() - long.Parse(PlayerPrefs.GetString(DataEvents.Data_Ads_blood_up_time)) > 60)
             {
-                if (gold < (int)DataManager.PlayerBloodBases_cfg[_number_blood + 1].BloodGold)
+                if (gold < DataManager.PlayerBloodBases_cfg[_number_blood + 1].BloodGold)
                 {
                     btn_blood.GetChild("upgrade").visible = true;
                     btn_blood.soundVolumeScale = 0.2f;
@@ -298,7 +298,7 @@ public class MainPanel : BasePanel
                     btn_blood.GetChild("ads").visible = true;
                 }
             }
-            if (gold >= (int)DataManager.PlayerBloodBases_cfg[_number_blood + 1].BloodGold)
+            if (gold >= DataManager.PlayerBloodBases_cfg[_number_blood + 1].BloodGold)
             {
                 btn_blood.GetChild("ads").visible = false;
             }

@@ -26,7 +26,7 @@ public static class MathChange
         {
             // Digits before the decimal point = total digits minus the unit's zero count; one
             // decimal is kept and never rounded.
-            int _number = total.ToString().Length - ("1000000000000000000000000000".ToString().Length - 1);
+            int _number = total.ToString().Length - ("1000000000000000000000000000".Length - 1);
 
             return total.ToString().Insert(_number, ".").Substring(0, _number + 2) + "ae";
         }

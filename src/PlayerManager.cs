@@ -133,7 +133,7 @@ public class PlayerManager : MonoBehaviour
             //创我方painting
             GameObject painting = Instantiate(Resources.Load<GameObject>(ResPath.effect_biao));
             painting.transform.SetParent(Player.transform);
-            painting.transform.localPosition = new Vector3(0, 0, 0);
+            painting.transform.localPosition = Vector3.zero;
 
             //创建动物
             int _game_level = PlayerPrefs.GetInt(DataEvents.Data_game_level);

@@ -236,10 +236,10 @@ public class ShopPanel : BasePanel
                     effect_zhanshi.GetComponent<ParticleSystem>().Play();
                 }
                 // Freezing X and Z rotation keeps the top upright while it spins about Y.
-                Player.AddComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationZ; ;
+                Player.AddComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationZ;
                 Player.AddComponent<SphereCollider>().radius = 0.1f;
                 Player.GetComponent<SphereCollider>().center = new Vector3(0,0.1f,0);
-                Player.transform.position = new Vector3(0, 0, 0f);
+                Player.transform.position = Vector3.zero;
                 // Multiplies the prefab's own scale, so the preview is four times its authored
                 // size.
                 Player.transform.localScale *= 4;                

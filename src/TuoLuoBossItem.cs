@@ -330,7 +330,7 @@ public class TuoLuoBossItem : MonoBehaviour
         {
             // Stay accumulates time; with the counter at 0 on entry, the second hit lands after
             // about 1 s.
-            dazhao_value += Time.deltaTime * 1;
+            dazhao_value += Time.deltaTime;
             if (dazhao_value >= 1f)
             {
                 Debug.Log("<color=red> 大招好可怕===</color>" + Time.time);
@@ -372,9 +372,6 @@ public class TuoLuoBossItem : MonoBehaviour
             transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation(PlayerManager.Instance.Player.transform.position - transform.position), 2f * Time.deltaTime);
             transform.position += transform.forward.normalized * Time.deltaTime * 2;
 
-
-            float distance = Vector3.Distance(PlayerManager.Instance.Player.transform.position, transform.position);
-
             // Keeps only yaw so LookRotation toward a player at another height does not tilt the
             // top.
             transform.localEulerAngles = new Vector3(0, transform.localEulerAngles.y, 0);
@@ -388,7 +385,7 @@ public class TuoLuoBossItem : MonoBehaviour
     {
         // Range trigger: a random config value divided by 200 is the reach. For example 200 to 400
         // gives 1 to 2 units. The int Range overload excludes the upper bound.
-        if ((float)(UnityEngine.Random.Range(_leveLBase.PG_Dis_Start, _leveLBase.PG_Dis_End) / 200f) >= Vector3.Distance(transform.position, PlayerManager.Instance.Player.transform.position))
+        if (UnityEngine.Random.Range(_leveLBase.PG_Dis_Start, _leveLBase.PG_Dis_End) / 200f >= Vector3.Distance(transform.position, PlayerManager.Instance.Player.transform.position))
         {
             // Range(1, 101) yields 1 to 100, so PG_GL reads as a percent chance.
             if (UnityEngine.Random.Range(1, 101) <= _leveLBase.PG_GL && GameManager.Instance.currentUiManager.IsGameUIManager)
@@ -471,7 +468,7 @@ public class TuoLuoBossItem : MonoBehaviour
     /// </summary>
     public void autoOpenDaZhao()
     {
-        if ((float)(UnityEngine.Random.Range(_leveLBase.SX_Dis_Start, _leveLBase.SX_Dis_End) / 200f) >= Vector3.Distance(transform.position, PlayerManager.Instance.Player.transform.position))
+        if (UnityEngine.Random.Range(_leveLBase.SX_Dis_Start, _leveLBase.SX_Dis_End) / 200f >= Vector3.Distance(transform.position, PlayerManager.Instance.Player.transform.position))
         {
             if (UnityEngine.Random.Range(1, 101) <= _leveLBase.SX_GL && GameManager.Instance.currentUiManager.IsGameUIManager)
             {
@@ -517,7 +514,7 @@ public class TuoLuoBossItem : MonoBehaviour
     /// </summary>
     public void autoOpenXuanZhuan()
     {
-        if ((float)(UnityEngine.Random.Range(_leveLBase.DZ_Dis_Start, _leveLBase.DZ_Dis_End) / 200f) >= Vector3.Distance(transform.position, PlayerManager.Instance.Player.transform.position))
+        if (UnityEngine.Random.Range(_leveLBase.DZ_Dis_Start, _leveLBase.DZ_Dis_End) / 200f >= Vector3.Distance(transform.position, PlayerManager.Instance.Player.transform.position))
         {
             if (UnityEngine.Random.Range(1, 101) <= _leveLBase.DZ_GL && GameManager.Instance.currentUiManager.IsGameUIManager)
             {
