@@ -237,7 +237,7 @@ public class MainPanel : BasePanel
             btn_attack.GetChild("gold").text = (DataManager.PlayerAttactBases_cfg[_number_attack + 1].AttackGold).ToString();
         }
 
-        // Passing 0 appears to return the current total as display text without changing it.
+        // Passing 0 returns the current total as display text without changing it.
         btn_gold.title = DataManager.OnChangeGold(0);
         gold = int.Parse(PlayerPrefs.GetString(DataEvents.Data_Total_Gold));
         if (gold >= DataManager.PlayerAttactBases_cfg[_number_attack + 1].AttackGold)
