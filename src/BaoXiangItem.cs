@@ -94,20 +94,7 @@ public class BaoXiangItem : MonoBehaviour
             });
             Debug.Log("  宝箱受到攻击了   ");
             //血量为0
-            if (blood <= 0)
-            {
-                // Clamped so the shown blood never goes negative. Coins appear 1.5 s after death,
-                // once the Animator has been enabled.
-                blood = 0;
-                GameManager.Instance.currentUiManager.IsGameUIManager = false;
-                GetComponent<Animator>().enabled = true;
-                DOVirtual.DelayedCall(1.5f, delegate ()
-                {
-                    Debug.Log("  宝箱被打死了   " + Time.time);
-                    obj_effect_jinbi.SetActive(true);
-                    obj_effect_jinbi.GetComponent<ParticleSystem>().Play();
-                });
-            }
+            OnCheckDead();
             #endregion
 
         }
@@ -126,18 +113,27 @@ public class BaoXiangItem : MonoBehaviour
             GameFirePanel.Instace.UptateSetXY(transform, atk);
             GameFirePanel.Instace.OnChangeBaoXiangBlood();
             //血量为0
-            if (blood <= 0)
+            OnCheckDead();
+        }
+    }
+
+    /// <summary>
+    /// At 0 blood the chest dies: blood is clamped so the shown value never goes negative, the
+    /// game stops, and the coins appear 1.5 s later, once the Animator has been enabled.
+    /// </summary>
+    void OnCheckDead()
+    {
+        if (blood <= 0)
+        {
+            blood = 0;
+            GameManager.Instance.currentUiManager.IsGameUIManager = false;
+            GetComponent<Animator>().enabled = true;
+            DOVirtual.DelayedCall(1.5f, delegate ()
             {
-                blood = 0;
-                GameManager.Instance.currentUiManager.IsGameUIManager = false;
-                GetComponent<Animator>().enabled = true;
-                DOVirtual.DelayedCall(1.5f, delegate ()
-                {
-                    Debug.Log("  宝箱被打死了   " + Time.time);
-                    obj_effect_jinbi.SetActive(true);
-                    obj_effect_jinbi.GetComponent<ParticleSystem>().Play();
-                });
-            }
+                Debug.Log("  宝箱被打死了   " + Time.time);
+                obj_effect_jinbi.SetActive(true);
+                obj_effect_jinbi.GetComponent<ParticleSystem>().Play();
+            });
         }
     }
 
